@@ -35,16 +35,11 @@ namespace KBiPrendBD.Tests
             host.Close();
         }
 
-        int Login(object dataIn, out object dataOut, out string txtError)
-        {
-            return bd.ProgramLogin(dataIn, out dataOut, out txtError);
-        }
-
         void Login()
         {
             object dataOut;
             string txtError;
-            Assert.Equal(0, Login(new object[] { "ana", "clave" }, out dataOut, out txtError));
+            Assert.Equal(0, bd.ProgramLogin(new object[] { "ana", "clave" }, out dataOut, out txtError));
         }
 
         [Fact]
@@ -52,13 +47,13 @@ namespace KBiPrendBD.Tests
         {
             object dataOut;
             string txtError;
-            Assert.Equal(0, Login(new object[] { "ana", "clave" }, out dataOut, out txtError));
+            Assert.Equal(0, bd.ProgramLogin(new object[] { "ana", "clave" }, out dataOut, out txtError));
             Assert.Equal(new object[] { "ana", "clave" }, (object[])dataOut);
 
-            Assert.NotEqual(0, Login(new object[] { "" }, out dataOut, out txtError));
+            Assert.NotEqual(0, bd.ProgramLogin(new object[] { "" }, out dataOut, out txtError));
             Assert.Equal("Usuario vacío", txtError);
 
-            Assert.Throws<COMException>(() => Login("ana", out dataOut, out txtError));
+            Assert.Throws<COMException>(() => bd.ProgramLogin("ana", out dataOut, out txtError));
         }
 
         [Fact]

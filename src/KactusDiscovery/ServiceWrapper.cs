@@ -1,5 +1,3 @@
-using System;
-
 using System.ServiceModel;
 
 namespace KactusDiscovery

@@ -32,12 +32,11 @@ namespace KBiPrendServer
             return value == null ? "null" : value.ToString();
         }
 
-        object Provider(string name, params object[] args)
+        void Provider(string name, params object[] args)
         {
             Call(name, args);
             if (!providers.Contains((string)args[0]))
                 providers.Add((string)args[0]);
-            return null;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
