@@ -23,8 +23,7 @@ namespace KBiPrendServer
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8733;
             string service = args.Length > 1 ? args[1] : "KBiPrendWCF";
-            Start(port, service);
-            Console.WriteLine("net.tcp://localhost:" + port + "/" + service);
+            Console.WriteLine(Start(port, service).Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
     }
