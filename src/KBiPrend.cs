@@ -66,7 +66,9 @@ namespace KBiPrendBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // This replaces the channel without closing the previous one.
+            // The previous channel is aborted, which also ends its server session.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IKBiPrendWCF>(valueA, valueB).Channel;
         }
 
@@ -78,9 +80,10 @@ namespace KBiPrendBD
         #endregion set_ appserver
         #region --- Metodos fundamentales ----
         /// <summary>
-        /// On a communication failure or timeout, reconnects and retries once. An exception from
-        /// the retry reaches the COM caller unwrapped. Server faults become COMException with only
-        /// the fault message.
+        /// On a communication failure, reconnects and retries once. An exception from the retry
+        /// reaches the COM caller unwrapped. On a timeout the server may already have applied the
+        /// delta, so it reconnects without sending it again and reports the timeout with the
+        /// inactivity message. Server faults become COMException with only the fault message.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -109,10 +112,7 @@ namespace KBiPrendBD
             catch (TimeoutException e)
             {
                 InicializaServer();
-                object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj == null)
-                    return DBNull.Value;
-                return obj;
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -372,11 +372,11 @@ namespace KBiPrendBD
             }
             catch (TimeoutException e)
             {
-                // A timeout is reported as success (0) with the timeout text in p_txtError and 0
-                // in p_data_out, so the caller must check p_txtError as well as the result.
+                // A timeout is reported as a failed login (-1) with the timeout text in p_txtError
+                // and 0 in p_data_out.
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return -1;
             }
             catch (Exception e)
             {

@@ -3,8 +3,14 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
+using System.Reflection;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
+using System.Threading;
 using KBiPrendBD;
+using KBiPrendBD.ServiceReference;
 using Xunit;
 
 namespace KBiPrendBD.Tests
@@ -214,6 +220,60 @@ namespace KBiPrendBD.Tests
             object parametros = DBNull.Value;
             object owner = "";
             Assert.Equal("dsp;sel;", bd.AS_GetRecords("dsp", 1, out recsOut, 0, "sel", ref parametros, ref owner));
+        }
+
+        [Fact]
+        public void AS_ApplyUpdates_no_repite_el_delta_tras_un_tiempo_agotado()
+        {
+            host.Close();
+            RespuestaDemorada demora = new RespuestaDemorada();
+            host = new ServiceHost(typeof(KBiPrendServer.KBiPrendService));
+            host.AddServiceEndpoint(typeof(IKBiPrendWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/" + Service).Behaviors.Add(demora);
+            host.Open();
+            bd.Set_Appserver("localhost:" + port, Service);
+            Login();
+            ((IContextChannel)typeof(KBiPrend).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bd)).OperationTimeout = TimeSpan.FromSeconds(1);
+
+            int errorCount;
+            object owner = "";
+            try
+            {
+                Assert.Throws<COMException>(() => bd.AS_ApplyUpdates("dspEmpleados", "delta", -1, out errorCount, ref owner));
+            }
+            finally
+            {
+                demora.Liberar.Set();
+            }
+            Assert.Equal(1, demora.Llamadas);
+        }
+
+        /// <summary>
+        /// Holds the reply to the first AS_ApplyUpdates, after the service has run it, until Liberar is set.
+        /// </summary>
+        class RespuestaDemorada : IEndpointBehavior, IDispatchMessageInspector
+        {
+            public int Llamadas;
+            public ManualResetEvent Liberar = new ManualResetEvent(false);
+
+            public object AfterReceiveRequest(ref Message request, IClientChannel channel, InstanceContext instanceContext)
+            {
+                return request.Headers.Action.EndsWith("/AS_ApplyUpdates") ? (object)Interlocked.Increment(ref Llamadas) : null;
+            }
+
+            public void BeforeSendReply(ref Message reply, object correlationState)
+            {
+                if (1.Equals(correlationState))
+                    Liberar.WaitOne(TimeSpan.FromSeconds(10));
+            }
+
+            public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
+            {
+                endpointDispatcher.DispatchRuntime.MessageInspectors.Add(this);
+            }
+
+            public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters) { }
+            public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime) { }
+            public void Validate(ServiceEndpoint endpoint) { }
         }
 
         [Fact]
