@@ -343,13 +343,10 @@ namespace KBiPrendBD
             try
             {
                 g_data_in = p_data_in;
+                object[] param2;
                 // p_data_in must be an object array. Any other value ends in the general catch as
                 // a COMException.
-                object[] param = (object[])p_data_in;
-              
-                object[] param2;
-                
-                int varInt = com.ProgramLogin(param, out param2, out p_txtError);
+                int varInt = com.ProgramLogin((object[])p_data_in, out param2, out p_txtError);
                 p_data_out = param2;
                 
                 return varInt;
@@ -479,9 +476,8 @@ namespace KBiPrendBD
         {
             try
             {
-                object[] arrrr = (object[])pArrPrograma;
                 object[] var;
-                com.BuscarPathProgramaArreglo(arrrr, pStParams, pStTipUsua, pStCodUsua, out var);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out var);
                 pDataOUT = var;
             }
             catch (FaultException e)
@@ -505,10 +501,7 @@ namespace KBiPrendBD
         {
             try
             {
-                object[] arrrr = (object[])pDataIN;
-                
-                int varInt = com.GenerarRMT(arrrr);
-                return varInt;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -533,8 +526,7 @@ namespace KBiPrendBD
         {
             try
             {
-                object[] arrrr = (object[])pDataIN;
-                com.AsignaEmpresa(arrrr);
+                com.AsignaEmpresa((object[])pDataIN);
                 
             }
             catch (FaultException e)
@@ -564,9 +556,8 @@ namespace KBiPrendBD
         {
             try
             {
-                object[] arrrr = (object[])pDataIN;
                 object[] var;
-                int varInt = com.EjecutarSQL(arrrr, out var, out pStError);
+                int varInt = com.EjecutarSQL((object[])pDataIN, out var, out pStError);
                 pDataOUT = var;
                 return varInt;
             }
@@ -577,9 +568,8 @@ namespace KBiPrendBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] arrrr = (object[])pDataIN;
                 object[] var;
-                int varInt = com.EjecutarSQL(arrrr, out var, out pStError);
+                int varInt = com.EjecutarSQL((object[])pDataIN, out var, out pStError);
                 pDataOUT = var;
                 return varInt;
                 
@@ -587,9 +577,8 @@ namespace KBiPrendBD
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] arrrr = (object[])pDataIN;
                 object[] var;
-                int varInt = com.EjecutarSQL(arrrr, out var, out pStError);
+                int varInt = com.EjecutarSQL((object[])pDataIN, out var, out pStError);
                 pDataOUT = var;
                 return varInt;
             }
