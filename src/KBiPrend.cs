@@ -343,13 +343,13 @@ namespace KBiPrendBD
             try
             {
                 g_data_in = p_data_in;
-                object[] param2;
+                object[] arregloOUT;
                 // p_data_in must be an object array. Any other value ends in the general catch as
                 // a COMException.
-                int varInt = com.ProgramLogin((object[])p_data_in, out param2, out p_txtError);
-                p_data_out = param2;
+                int resultado = com.ProgramLogin((object[])p_data_in, out arregloOUT, out p_txtError);
+                p_data_out = arregloOUT;
                 
-                return varInt;
+                return resultado;
             }
            
             catch (FaultException e)
@@ -396,10 +396,10 @@ namespace KBiPrendBD
 
             try
             {
-                object[] pDataOUT_;
-                int varInt = com.Generic(pArrayBD, out pDataOUT_);
-                pDataOUT = pDataOUT_;
-                return varInt;
+                object[] arregloOUT;
+                int resultado = com.Generic(pArrayBD, out arregloOUT);
+                pDataOUT = arregloOUT;
+                return resultado;
             }
             catch (FaultException e)
             {
@@ -476,9 +476,9 @@ namespace KBiPrendBD
         {
             try
             {
-                object[] var;
-                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out var);
-                pDataOUT = var;
+                object[] arregloOUT;
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out arregloOUT);
+                pDataOUT = arregloOUT;
             }
             catch (FaultException e)
             {
@@ -556,10 +556,10 @@ namespace KBiPrendBD
         {
             try
             {
-                object[] var;
-                int varInt = com.EjecutarSQL((object[])pDataIN, out var, out pStError);
-                pDataOUT = var;
-                return varInt;
+                object[] arregloOUT;
+                int resultado = com.EjecutarSQL((object[])pDataIN, out arregloOUT, out pStError);
+                pDataOUT = arregloOUT;
+                return resultado;
             }
             catch (FaultException e)
             {
@@ -568,19 +568,19 @@ namespace KBiPrendBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] var;
-                int varInt = com.EjecutarSQL((object[])pDataIN, out var, out pStError);
-                pDataOUT = var;
-                return varInt;
+                object[] arregloOUT;
+                int resultado = com.EjecutarSQL((object[])pDataIN, out arregloOUT, out pStError);
+                pDataOUT = arregloOUT;
+                return resultado;
                 
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] var;
-                int varInt = com.EjecutarSQL((object[])pDataIN, out var, out pStError);
-                pDataOUT = var;
-                return varInt;
+                object[] arregloOUT;
+                int resultado = com.EjecutarSQL((object[])pDataIN, out arregloOUT, out pStError);
+                pDataOUT = arregloOUT;
+                return resultado;
             }
             catch (Exception e)
             {
