@@ -60,7 +60,7 @@ namespace KBiPrendBD
         #region ---- Set Appserver  ----
        
         /// <summary>
-        /// Inicializa los parámetros de Here 
+        /// Inicializa los parámetros del servidor de aplicaciones
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
